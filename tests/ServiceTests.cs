@@ -61,7 +61,7 @@ namespace ELR_Service.Tests
         }
 
         // Reads the service's event log until done holds, for 20 seconds at most.
-        EventLogEntry[] WaitFor(Func<EventLogEntry[], bool> done)
+        void WaitFor(Func<EventLogEntry[], bool> done)
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + dir + "/log");
             DateTime deadline = DateTime.Now.AddSeconds(20);
@@ -73,7 +73,7 @@ namespace ELR_Service.Tests
                     entries = new EventLog("Application").Entries.Cast<EventLogEntry>().ToArray();
                     if (done(entries))
                     {
-                        return entries;
+                        return;
                     }
                 }
                 catch (Exception)
