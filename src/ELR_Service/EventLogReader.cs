@@ -23,13 +23,13 @@ namespace ELR_Service
         private void InitializeComponent()
         {
             this.timer = new System.Timers.Timer();
-            ((System.ComponentModel.ISupportInitialize)(this.timer)).BeginInit();
+            this.timer.BeginInit();
 
             this.timer.Interval = 3600000;
             this.timer.Elapsed += new System.Timers.ElapsedEventHandler(this.timer_Elapsed);
 
             this.ServiceName = "ELRService";
-            ((System.ComponentModel.ISupportInitialize)(this.timer)).EndInit();
+            this.timer.EndInit();
 
         }
         /// <summary>
