@@ -9,12 +9,10 @@ namespace ELR_Service
         /// </summary>
         static void Main()
         {
-            ServiceBase[] ServicesToRun;
-            ServicesToRun = new ServiceBase[] 
+            ServiceBase.Run(new ServiceBase[] 
 			{ 
 				new EventLogReader() 
-			};
-            ServiceBase.Run(ServicesToRun);
+			});
         }
     }
 }
